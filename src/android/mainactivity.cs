@@ -13,6 +13,7 @@ using CI = com.pritaro;
 namespace com.pritaro.android
 {
 	[Activity (Label = "Crypto GMail - Decrypt mail", Icon = "@drawable/icon")]			
+	[IntentFilter (new[] { Intent.ActionView }, Categories = new[] { Intent.CategoryDefault, Intent.CategoryBrowsable }, DataScheme = "pritaro")]
 	public class mainactivity : BaseActivity
 	{
 		public mainactivity ()
@@ -30,6 +31,7 @@ namespace com.pritaro.android
 
 			wv.Settings.BuiltInZoomControls = true;
 			wv.Settings.SetSupportZoom (true);
+			wv.SetWebViewClient (new MonkeyWebViewClient ());
 
 			b.Click += (object sender, EventArgs e) => {
 				try{
