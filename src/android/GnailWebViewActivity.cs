@@ -83,13 +83,13 @@ namespace com.pritaro.android
 					// Create new token source
 					source = new System.Threading.CancellationTokenSource();
 					progress.Visibility = ViewStates.Visible;
-					Task.Delay(2000).ContinueWith((t, o) =>
+					Task.Delay(2000).ContinueWith(t =>
 						{
 							context.RunOnUiThread(() =>
 								{
 									progress.Visibility = ViewStates.Gone;
 								});
-						}, source);
+						}, source.Token);
 				}
 
 				base.OnPageFinished (view, url);
