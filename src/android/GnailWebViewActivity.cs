@@ -111,8 +111,7 @@ namespace com.pritaro.android
             Android.Webkit.WebView webView = FindViewById<Android.Webkit.WebView> (Resource.Id.webView1);
 
 			webView.Settings.JavaScriptEnabled = true;
-			var c = new GnailWebViewClient (this, webView, jsContent);
-			webView.SetWebViewClient (c);
+			webView.SetWebViewClient (new GnailWebViewClient (this, webView, jsContent));
 			webView.LoadUrl ("http://m.gmail.com");
 
 			webView.Download += (o,e) => {

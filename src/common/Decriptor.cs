@@ -79,8 +79,7 @@ namespace com.pritaro.common
                 }
             }
 
-            var ret = utf8_decode(res.ToArray());
-            return ret;
+            return utf8_decode(res.ToArray());
         }
 
         private string utf8_decode(byte[] utftext)
